@@ -8,7 +8,7 @@ using System.Web.Security;
 namespace umbraco.cms.businesslogic.member {
     public class Member {
         static string store = HttpRuntime.AppDomainAppPath + "App_Data/members.txt";
-        public string LoginName, Email;
+        internal string LoginName, Email;
         public string Text { get; set; }
 
         internal static Member[] All() {
