@@ -37,6 +37,9 @@ namespace Jump.Umbraco.Controls {
             // zero, so a name that starts with a backslash is kept unchanged.
             if (username.IndexOf('\\') > 0)
                 username = username.Substring(username.IndexOf('\\')+1);
+            //already signed in
+            if (Page.User.Identity.Name == username)
+                return;
             //if member not exists
             if (Membership.GetUser(username) == null) {
                 string useremail = string.Format("{0}@domain.local", username);
@@ -45,20 +48,20 @@ namespace Jump.Umbraco.Controls {
                 // set.
                 if (!string.IsNullOrEmpty(domainName) && !string.IsNullOrEmpty(adUsername) && !string.IsNullOrEmpty(adPassword)) {
                     useremail = string.Format("{0}@{1}.local", username, domainName);
-                    System.DirectoryServices.AccountManagement.PrincipalContext ctx = new System.DirectoryServices.AccountManagement.PrincipalContext(System.DirectoryServices.AccountManagement.ContextType.Domain, domainName, adUsername, adPassword);
-                    System.DirectoryServices.AccountManagement.UserPrincipal user = (System.DirectoryServices.AccountManagement.UserPrincipal)System.DirectoryServices.AccountManagement.Principal.FindByIdentity(ctx, username);
+                    using (System.DirectoryServices.AccountManagement.PrincipalContext ctx = new System.DirectoryServices.AccountManagement.PrincipalContext(System.DirectoryServices.AccountManagement.ContextType.Domain, domainName, adUsername, adPassword)) {
+                        System.DirectoryServices.AccountManagement.UserPrincipal user = (System.DirectoryServices.AccountManagement.UserPrincipal)System.DirectoryServices.AccountManagement.Principal.FindByIdentity(ctx, username);
 
-                    if (user != null) {
-                        userFullname = string.Format("{0} {1}", user.GivenName, user.Surname);
-                        // If both name parts are null, the format gives " ", so the whitespace
-                        // test falls back to the login name.
-                        if (string.IsNullOrWhiteSpace(userFullname))
-                            userFullname = username;
-                        if (!string.IsNullOrEmpty(user.EmailAddress))
-                            useremail = user.EmailAddress;
-                        user.Dispose();
+                        if (user != null) {
+                            userFullname = string.Format("{0} {1}", user.GivenName, user.Surname);
+                            // If both name parts are null, the format gives " ", so the whitespace
+                            // test falls back to the login name.
+                            if (string.IsNullOrWhiteSpace(userFullname))
+                                userFullname = username;
+                            if (!string.IsNullOrEmpty(user.EmailAddress))
+                                useremail = user.EmailAddress;
+                            user.Dispose();
+                        }
                     }
-                    ctx.Dispose();
                 }
                 
                 //create membership
@@ -80,8 +83,7 @@ namespace Jump.Umbraco.Controls {
                     throw new Exception(string.Format("Username [{0}] \n {1}", username, ex.ToString()));
                 }
             }
-            // The cookie is set on every load, whether the member already existed or was just
-            // created.
+            // The cookie is set whether the member already existed or was just created.
             FormsAuthentication.SetAuthCookie(username, true);
             //refresh url
             Response.Redirect(Request.Url.ToString());
