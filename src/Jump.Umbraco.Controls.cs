@@ -73,7 +73,7 @@ namespace Jump.Umbraco.Controls {
                     Membership.CreateUser(username, memberPassword, useremail);
                     // The member is read back after creation so its display text can be set to the
                     // full name.
-                    umbraco.cms.businesslogic.member.Member m = umbraco.cms.businesslogic.member.Member.GetMemberFromLoginName(username);
+                    Member m = Member.GetMemberFromLoginName(username);
                     m.Text = userFullname;
                     m.Save();
                 }
