@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.DirectoryServices.AccountManagement;
 using System.Web.Security;
 using System.Web.UI.WebControls;
 using System.Web.UI;
@@ -48,8 +49,8 @@ namespace Jump.Umbraco.Controls {
                 // set.
                 if (!string.IsNullOrEmpty(domainName) && !string.IsNullOrEmpty(adUsername) && !string.IsNullOrEmpty(adPassword)) {
                     useremail = string.Format("{0}@{1}.local", username, domainName);
-                    using (System.DirectoryServices.AccountManagement.PrincipalContext ctx = new System.DirectoryServices.AccountManagement.PrincipalContext(System.DirectoryServices.AccountManagement.ContextType.Domain, domainName, adUsername, adPassword)) {
-                        System.DirectoryServices.AccountManagement.UserPrincipal user = (System.DirectoryServices.AccountManagement.UserPrincipal)System.DirectoryServices.AccountManagement.Principal.FindByIdentity(ctx, username);
+                    using (PrincipalContext ctx = new PrincipalContext(ContextType.Domain, domainName, adUsername, adPassword)) {
+                        UserPrincipal user = (UserPrincipal)Principal.FindByIdentity(ctx, username);
 
                         if (user != null) {
                             userFullname = string.Format("{0} {1}", user.GivenName, user.Surname);
